@@ -39,5 +39,10 @@ namespace ViewMaker.Core
 
         Literal,
         UserControl,
+
+        /// <summary>
+        /// No explicit control type: the generator chooses one from the property's type.
+        /// </summary>
+        Default,
     }
 }

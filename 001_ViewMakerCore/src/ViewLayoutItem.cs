@@ -516,6 +516,16 @@ namespace ViewMaker.Core
 		{
 		}
 
+		public ViewLayoutItem(ViewLayoutItem parent, string name, ViewControlType type, string bindPath = null, string header = null)
+			: this(parent, name, type, bindPath, false, header)
+		{
+		}
+
+		public ViewLayoutItem(ViewLayoutItem parent, string name, ViewElement custom)
+			: this(parent, name, custom, null, false, null)
+		{
+		}
+
 		public ViewLayoutItem(ViewLayoutItem parent, string name, ViewControlType type, string bindPath, bool isReadonly, string caption, string description = null, string group = null)
 		{
 			this.Parent = parent;

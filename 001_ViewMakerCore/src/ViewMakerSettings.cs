@@ -20,7 +20,7 @@ namespace ViewMaker.Core
     public class ViewMakerSettings : ViewModelBase, IEditableObject
     {
         /// <summary>
-        /// Kept in per-user isolated storage for the application, so each user has separate
+        /// Kept in per-user isolated storage for the assembly, so each user has separate
         /// settings.
         /// </summary>
         private const string filename = "Settings.xml";
@@ -54,7 +54,7 @@ namespace ViewMaker.Core
         /// </summary>
         private static void CreateInstance()
         {
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var store = IsolatedStorageFile.GetUserStoreForAssembly())
             {
                 if (!store.FileExists(filename))
                 {
@@ -223,7 +223,7 @@ namespace ViewMaker.Core
         void IEditableObject.EndEdit()
         {
             // Confirming the edit writes the whole object; CreateFile replaces any earlier file.
-            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var store = IsolatedStorageFile.GetUserStoreForAssembly())
             {
                 using (var str = store.CreateFile(filename))
                 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ViewMaker.Core.ViewModel;
 using ViewMaker.Core.Utils;
 using System.ComponentModel.DataAnnotations;
 

@@ -24,9 +24,9 @@ namespace ViewMaker.Core.Controls
         }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(PropertyName.ItemsSource, "SelectedValueList")]
-        [ViewProperty(PropertyName.IsEditable, true)]
-        [ViewProperty(PropertyName.IsEnabled, "IsEnableDisplayAndSelectedPath")]
+        [ViewProperty(Properties.ItemsSource, "SelectedValueList")]
+        [ViewProperty(Properties.IsEditable, true)]
+        [ViewProperty(Properties.IsEnabled, "IsEnableDisplayAndSelectedPath")]
         public override string SelectedValuePath
         {
             get
@@ -44,9 +44,9 @@ namespace ViewMaker.Core.Controls
         }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(PropertyName.ItemsSource, "SelectedValueList")]
-        [ViewProperty(PropertyName.IsEditable, true)]
-        [ViewProperty(PropertyName.IsEnabled, "IsEnableDisplayAndSelectedPath")]
+        [ViewProperty(Properties.ItemsSource, "SelectedValueList")]
+        [ViewProperty(Properties.IsEditable, true)]
+        [ViewProperty(Properties.IsEnabled, "IsEnableDisplayAndSelectedPath")]
         public override string DisplayMemberPath
         {
             get
@@ -61,7 +61,7 @@ namespace ViewMaker.Core.Controls
             }
         }
 
-        [ViewProperty(PropertyName.IsEnabled, "IsEnableIsEditable")]
+        [ViewProperty(Properties.IsEnabled, "IsEnableIsEditable")]
         public bool IsEditable
         {
             get
@@ -102,8 +102,8 @@ namespace ViewMaker.Core.Controls
 
         [View(ViewControlType.Hyperlink)]
         [XmlIgnore]
-        [ViewProperty(PropertyName.IsEnabled, "IsEnableDisplayAndSelectedPath")]
-        [ViewProperty(PropertyName.Command, "EditItemsCommand")]
+        [ViewProperty(Properties.IsEnabled, "IsEnableDisplayAndSelectedPath")]
+        [ViewProperty(HyperlinkViewControl.Properties.Command, "EditItemsCommand")]
         [Display(Name = "")]
         public override string EditItemsLink
         {

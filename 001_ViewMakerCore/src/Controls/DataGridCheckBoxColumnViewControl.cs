@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ViewMaker.Core.Info;
 using System.Xml.Serialization;
 
 namespace ViewMaker.Core.Controls

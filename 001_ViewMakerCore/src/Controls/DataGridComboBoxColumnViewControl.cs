@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ViewMaker.Core.Info;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Collections.ObjectModel;

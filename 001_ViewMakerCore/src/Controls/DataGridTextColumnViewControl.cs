@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ViewMaker.Core.Info;
 
 namespace ViewMaker.Core.Controls
 {

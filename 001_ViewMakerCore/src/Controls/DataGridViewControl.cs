@@ -100,7 +100,7 @@ namespace ViewMaker.Core.Controls
 			var columns = element.CreateElement("sdk", "http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk", "DataGrid.Columns");
 			element.AppendChild(columns);
 			if (!String.IsNullOrEmpty(SelectionChangedCommand))
-				AddBehavior(element, "DataGridSelectionChangedBehavior", SelectionChangedCommand);
+				AddBehavior(element, "SelectionChangedBehavior", SelectionChangedCommand);
 			if (!String.IsNullOrEmpty(DoubleClickCommand))
 				AddBehavior(element, "DataGridDoubleClickBehavior", DoubleClickCommand);
 

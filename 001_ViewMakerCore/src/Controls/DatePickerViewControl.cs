@@ -22,7 +22,7 @@ namespace ViewMaker.Core.Controls
         }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(PropertyName.ItemsSource, "SelectedDateFormatList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "SelectedDateFormatList")]
         public string SelectedDateFormat { get; set; }
 
         [Browsable(false)]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.ComponentModel;
-using ViewMaker.Core.Controls.PanelControls;
 
 namespace ViewMaker.Core.Controls
 {
@@ -26,7 +25,7 @@ namespace ViewMaker.Core.Controls
 
         [View(ViewControlType.ComboBox)]
         [System.ComponentModel.DataAnnotations.Display(Name="Header Position", GroupName = "Layout")]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "HeaderPositionList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "HeaderPositionList")]
         public LayoutHeaderPosition HeaderPosition { get; set; }
 
         [System.ComponentModel.DataAnnotations.Display(Name="Header Width", GroupName = "Layout")]
@@ -35,29 +34,29 @@ namespace ViewMaker.Core.Controls
         [System.ComponentModel.DataAnnotations.Display(Name = "Header Height", GroupName = "Layout")]
         public int? HeaderHeight { get; set; }
 
-        [ViewProperty(ComboBox.Properties.ItemsSource, "HorizontalAlignmentList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "HorizontalAlignmentList")]
         [System.ComponentModel.DataAnnotations.Display(Name = "Header HAlign", Description = "Header Horizontal Alignment", GroupName = "Layout")]
         [View(ViewControlType.ComboBox)]
         public LayoutHorizontalAlignment? HeaderHorizontalContentAlignment { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "VerticalAlignmentList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "VerticalAlignmentList")]
         [System.ComponentModel.DataAnnotations.Display(Name = "Header VAlign", Description = "Header Vertical Alignment", GroupName = "Layout")]
         public LayoutVerticalAlignment? HeaderVerticalAlignment { get; set; }
 
         [System.ComponentModel.DataAnnotations.Display(Name = "Header FontSize", GroupName = "Style")]
         public double? HeaderFontSize { get; set; }
 
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
         [System.ComponentModel.DataAnnotations.Display(Name = "Header Foreground", GroupName = "Style")]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "ColorList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "ColorList")]
         public string HeaderForeground { get; set; }
 
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
         [System.ComponentModel.DataAnnotations.Display(Name = "Header Background", GroupName = "Style")]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "ColorList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "ColorList")]
         public string HeaderBackground { get; set; }
 
 

@@ -26,9 +26,9 @@ namespace ViewMaker.Core.Controls
 
         private string _itemSource;
         
-        [ViewProperty(ComboBox.Properties.ItemsSource, "BindablePathList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "BindablePathList")]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
         public string ItemsSource 
         {
             get 
@@ -43,14 +43,14 @@ namespace ViewMaker.Core.Controls
             }
         }
 
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "SelectedValueList")]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "SelectedValueList")]
         [View(ViewControlType.ComboBox)]
         public virtual string SelectedValuePath { get; set; }
 
-        [ViewProperty(ComboBox.Properties.ItemsSource, "SelectedValueList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "SelectedValueList")]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
         public virtual string DisplayMemberPath { get; set; }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace ViewMaker.Core.Controls
 
         [System.ComponentModel.DataAnnotations.Display(Name = "")]
         [System.Xml.Serialization.XmlIgnore]
-        [ViewProperty(Hyperlink.Properties.Command, "EditItemsCommand")]
+        [ViewProperty(HyperlinkViewControl.Properties.Command, "EditItemsCommand")]
         [View(ViewControlType.Hyperlink)]
         public virtual string EditItemsLink { get { return "Items"; } }
 
@@ -111,10 +111,10 @@ namespace ViewMaker.Core.Controls
             }
         }
 
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
         [System.ComponentModel.DataAnnotations.Display(Name="SelectionChanged", GroupName = "Command")]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "Item.CommandList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "Item.CommandList")]
         public string SelectionChangedCommand { get; set; }
 
         #region IXmlSerialization

@@ -3,10 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using System.Xml.Serialization;
-using ViewMaker.Core.ViewModel;
 using ViewMaker.Core.Utils;
-using ViewMaker.Core.Interface;
-using ViewMaker.Core.Models;
 using ViewMaker.Core.Silverlight;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
-using ViewMaker.Core.ViewModel;
-using ViewMaker.Core.Models;
 using System.ComponentModel.DataAnnotations;
 
 namespace ViewMaker.Core.Controls {

@@ -24,7 +24,7 @@ namespace ViewMaker.Core.Controls
         }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(PropertyName.ItemsSource, "DockList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "DockList")]
         public LayoutDock? TabStripPlacement { get; set; }
 
         [Browsable(false)]

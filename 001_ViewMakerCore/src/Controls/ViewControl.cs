@@ -4,9 +4,6 @@ using System.ComponentModel;
 using ViewMaker.Core.ViewModels;
 using System.Windows.Input;
 using System.Windows;
-using ViewMaker.Core.Controls.OtherControl;
-using ViewMaker.Core.Controls.ContentControls;
-using ViewMaker.Core.Controls.PanelControls;
 using System.Xml.Serialization;
 
 namespace ViewMaker.Core.Controls
@@ -123,12 +120,12 @@ namespace ViewMaker.Core.Controls
         public string GridWidth { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "VerticalAlignmentList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "VerticalAlignmentList")]
         [System.ComponentModel.DataAnnotations.Display(Name = "Vertical Align", Description = "Vertical Alignment", GroupName = "Layout")]
         public LayoutVerticalAlignment? VerticalAlignment { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "HorizontalAlignmentList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "HorizontalAlignmentList")]
         [System.ComponentModel.DataAnnotations.Display(Name = "Horizontal Align", Description = "Horizontal Alignment", GroupName = "Layout")]
         public LayoutHorizontalAlignment? HorizontalAlignment { get; set; }
 
@@ -140,15 +137,15 @@ namespace ViewMaker.Core.Controls
         [ViewProperty(Properties.IsVisibile, "IsGridElement")]
         public int ColumnSpan { get; set; }
 
-        [ViewProperty(ComboBox.Properties.ItemsSource, "BindablePathList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "BindablePathList")]
         [System.ComponentModel.DataAnnotations.Display(GroupName = "General")]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
         public virtual string IsEnabled { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "BindablePathList")]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "BindablePathList")]
         [System.ComponentModel.DataAnnotations.Display(GroupName = "General")]
         public virtual string IsVisibile { get; set; }
 
@@ -156,14 +153,14 @@ namespace ViewMaker.Core.Controls
         public double? FontSize { get; set; }
 
         [System.ComponentModel.DataAnnotations.Display(GroupName = "Style")]
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "ColorList")]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "ColorList")]
         public string Foreground { get; set; }
 
         [View(ViewControlType.ComboBox)]
-        [ViewProperty(ComboBox.Properties.IsEditable, true)]
-        [ViewProperty(ComboBox.Properties.ItemsSource, "ColorList")]
+        [ViewProperty(ComboBoxViewControl.Properties.IsEditable, true)]
+        [ViewProperty(ComboBoxViewControl.Properties.ItemsSource, "ColorList")]
         [System.ComponentModel.DataAnnotations.Display(GroupName = "Style")]
         public string Background { get; set; }
 
@@ -172,7 +169,7 @@ namespace ViewMaker.Core.Controls
         [System.Xml.Serialization.XmlIgnore]
         [System.ComponentModel.DataAnnotations.Display(Name="",GroupName = "Layout")]
         [View(ViewControlType.Hyperlink)]
-        [ViewProperty(Hyperlink.Properties.Command, "FitVerticalAlignmentCommand")]
+        [ViewProperty(HyperlinkViewControl.Properties.Command, "FitVerticalAlignmentCommand")]
         public string FitVerticalAlignmentLink
         {
             get { return "Fit Vertical"; }

@@ -212,7 +212,7 @@ namespace ViewMaker.Core.Controls {
     public LayoutHorizontalAlignment[] HorizontalAlignmentList {
       get {
         return new[]{
-          LayoutHorizontalAlignment.None,
+          LayoutHorizontalAlignment.Left,
           LayoutHorizontalAlignment.Right,
           LayoutHorizontalAlignment.Center,
           LayoutHorizontalAlignment.Stretch
@@ -225,7 +225,7 @@ namespace ViewMaker.Core.Controls {
     public LayoutVerticalAlignment[] VerticalAlignmentList {
       get {
         return new[]{
-          LayoutVerticalAlignment.None,
+          LayoutVerticalAlignment.Top,
           LayoutVerticalAlignment.Bottom,
           LayoutVerticalAlignment.Center,
           LayoutVerticalAlignment.Stretch
@@ -248,7 +248,7 @@ namespace ViewMaker.Core.Controls {
     public LayoutHeaderPosition[] HeaderPositionList {
       get {
         return new[]{
-          LayoutHeaderPosition.None,
+          LayoutHeaderPosition.Default,
           LayoutHeaderPosition.Left,
           LayoutHeaderPosition.Top,
           LayoutHeaderPosition.Hidden,
@@ -262,7 +262,7 @@ namespace ViewMaker.Core.Controls {
     public LayoutDock[] DockList {
       get {
         return new[]{
-          LayoutDock.None,
+          LayoutDock.Left,
           LayoutDock.Top,
           LayoutDock.Right,
           LayoutDock.Bottom
@@ -308,7 +308,7 @@ namespace ViewMaker.Core.Controls {
     /// binds to the data context itself, e.g. "{Binding Mode=OneWay}"; path "Name" gives "{Binding
     /// Path=Name,Mode=OneWay}".
     /// </summary>
-    protected void SetBindingAttribute(XamlNode parent,string attr, string path, bool oneWay) {
+    protected void SetBindingAttribute(XamlNode parent,string attr, string path, bool oneWay = true) {
       if (string.IsNullOrEmpty(path)) return;
       if (path == ".") {
         path = "";

@@ -32,7 +32,7 @@ namespace ViewMaker.Core.Silverlight
             // always get something displayable.
             try
             {
-                result = (ContentControl)XamlReader.Load(xaml);
+                result = (ContentControl)XamlReader.Parse(xaml);
                 // The view model becomes DataContext only when loading succeeds.
                 result.DataContext = viewModel;
             }

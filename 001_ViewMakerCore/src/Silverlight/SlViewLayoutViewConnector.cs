@@ -459,7 +459,7 @@ namespace ViewMaker.Core.Silverlight
             try
             {
                 // A null XamlCode clears the target.
-                FrameworkElement element = xaml == null ? null : (FrameworkElement)XamlReader.Load(xaml);
+                FrameworkElement element = xaml == null ? null : (FrameworkElement)XamlReader.Parse(xaml);
 
                 targetContent.Content = element;
 

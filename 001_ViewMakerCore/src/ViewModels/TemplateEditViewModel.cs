@@ -44,7 +44,7 @@ namespace ViewMaker.Core.ViewModels
                     {
                         // Parsing the text first means a template that is not valid markup throws
                         // here and never reaches the settings.
-                        XamlReader.Load(Template);
+                        XamlReader.Parse(Template);
                         settings.Template = Template;
                     }
                     catch (Exception ex)

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using System.ComponentModel;
 namespace ViewMaker.Core.Tests
 {
-    [View(ViewControlType.Window)]
+    [View(ViewControlType.Grid)]
     public class TestViewModel : ViewModel
     {
         /// <summary>

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ViewMaker.Core.Tests
+{
+    public partial class AddressView : UserControl
+    {
+        public AddressView()
+        {
+            InitializeComponent();
+        }
+    }
+}

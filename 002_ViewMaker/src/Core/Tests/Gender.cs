@@ -1,0 +1,8 @@
+namespace ViewMaker.Core.Tests
+{
+    public enum Gender
+    {
+        Male,
+        Female,
+    }
+}

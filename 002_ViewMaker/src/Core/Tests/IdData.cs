@@ -1,0 +1,7 @@
+namespace ViewMaker.Core.Tests
+{
+    public class IdData
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ViewMaker.SampleApplication
+{
+    public partial class App : Application
+    {
+    }
+}
