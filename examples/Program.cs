@@ -25,11 +25,12 @@ namespace ViewMaker.Example
             var persistence = new SlViewLayoutPersistenceService();
 
             Console.WriteLine("== Layout XML");
-            using (var st = Console.OpenStandardOutput())
+            using (var st = new MemoryStream())
             {
                 persistence.Serialize(layout, st);
+                st.Position = 0;
+                Console.WriteLine(new StreamReader(st).ReadToEnd());
             }
-            Console.WriteLine();
             Console.WriteLine("== XAML");
             Console.WriteLine(new SlXamlGenerator().Generate(layout));
 
