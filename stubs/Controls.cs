@@ -1,6 +1,12 @@
 // Stand-ins for the Silverlight SDK and Toolkit controls that the library names, each handing on
-// to the WPF control that does that work.
+// to the WPF control that does that work. The generated markup's sdk prefix names WPF's own
+// controls, and the default namespace takes these stand-ins too.
 using System.IO;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk", "System.Windows.Controls", AssemblyName = "PresentationFramework")]
+[assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk", "System.Windows", AssemblyName = "PresentationFramework")]
+[assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation", "System.Windows.Controls")]
 
 namespace System.Windows.Controls
 {

@@ -57,7 +57,7 @@ namespace ViewMaker
 
         protected internal virtual void OnCommandExecuting(ICommand command, object parameter)
         {
-            ExecuteViewCommand(ViewCommands.BeginCommand, parameter);
+            ExecuteViewCommand(ViewCommands.BeginCommand);
         }
 
         /// <summary>
