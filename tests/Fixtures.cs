@@ -93,6 +93,13 @@ namespace ViewMaker.Tests
         public string Column { get; set; }
     }
 
+    public class LiteralViewModel
+    {
+        [View(ViewControlType.Literal)]
+        [ViewProperty("Literal", "<TextBlock xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" >999-999-9999</TextBlock>")]
+        public string Tel { get; set; }
+    }
+
     public class BadViewModel
     {
         [ViewProperty("Width", "wide")]

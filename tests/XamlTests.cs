@@ -70,6 +70,18 @@ namespace ViewMaker.Tests
         }
 
         [Fact]
+        public void LiteralItemWritesItsMarkupAfterTheHeader()
+        {
+            var root = new ViewLayoutGenerator().Generate(typeof(LiteralViewModel), LayoutGenerateFlag.TypeInfo);
+            Assert.Equal(ViewControlType.Literal, root.FindChild("Tel").ControlType);
+            var doc = XDocument.Parse(new SlXamlGenerator().Generate(root));
+
+            Assert.Equal("999-999-9999", doc.Descendants(Presentation + "TextBlock").Single().Value);
+            Assert.Contains(doc.Descendants(Sdk + "Label"), x => x.Value == "Tel");
+            Assert.DoesNotContain(doc.Descendants(), x => x.Attribute("Literal") != null);
+        }
+
+        [Fact]
         public void ViewPropertyWritesBehaviourAndAdditionalProperty()
         {
             var root = new ViewLayoutItem(null, "Root", ViewControlType.Grid);

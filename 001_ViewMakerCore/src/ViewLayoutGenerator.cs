@@ -141,6 +141,8 @@ namespace ViewMaker.Core
                 if (item != null)
                     item.BindPath = ".";
             }
+            else
+                item = TryLoadLayoutData(t);    // the stored layout alone, or null
 
             return item;
         }

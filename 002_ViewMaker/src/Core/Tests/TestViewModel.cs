@@ -57,7 +57,7 @@ namespace ViewMaker.Core.Tests
         public Address AddressX { get; set; }
 
         [Display(Name = "電話")]
-        [View(ViewControlType.TextBox)]
+        [View(ViewControlType.Literal)]
         [ViewProperty("Literal", "<TextBlock xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" >999-999-9999</TextBlock>")]
         public string Tel { get; set; }
 

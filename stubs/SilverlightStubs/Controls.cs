@@ -1,12 +1,26 @@
 // Stand-ins for the Silverlight SDK and Toolkit controls that the library names, each handing on
-// to the WPF control that does that work. The generated markup's sdk prefix names WPF's own
-// controls, and the default namespace takes these stand-ins too.
+// to the WPF control that does that work. WPF's XAML reader looks a prefixed name up in the
+// assembly that maps its namespace, so the generated markup's sdk names are forwarded from here
+// to WPF's own controls, and the default namespace takes these stand-ins too.
+using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
+using System.Windows.Controls;
 using System.Windows.Markup;
 
-[assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk", "System.Windows.Controls", AssemblyName = "PresentationFramework")]
-[assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk", "System.Windows", AssemblyName = "PresentationFramework")]
+[assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk", "System.Windows.Controls")]
+[assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk", "System.Windows")]
 [assembly: XmlnsDefinition("http://schemas.microsoft.com/winfx/2006/xaml/presentation", "System.Windows.Controls")]
+[assembly: TypeForwardedTo(typeof(Label))]
+[assembly: TypeForwardedTo(typeof(DatePicker))]
+[assembly: TypeForwardedTo(typeof(DataGrid))]
+[assembly: TypeForwardedTo(typeof(DataGridTextColumn))]
+[assembly: TypeForwardedTo(typeof(DataGridCheckBoxColumn))]
+[assembly: TypeForwardedTo(typeof(DataGridTemplateColumn))]
+[assembly: TypeForwardedTo(typeof(TabControl))]
+[assembly: TypeForwardedTo(typeof(TabItem))]
+[assembly: TypeForwardedTo(typeof(TreeView))]
+[assembly: TypeForwardedTo(typeof(System.Windows.HierarchicalDataTemplate))]
 
 namespace System.Windows.Controls
 {
@@ -18,21 +32,25 @@ namespace System.Windows.Controls
     }
 
     /// <summary>
-    /// The Toolkit's AutoCompleteBox: an editable WPF ComboBox.
-    /// </summary>
-    public class AutoCompleteBox : ComboBox
-    {
-        public AutoCompleteBox()
-        {
-            IsEditable = true;
-        }
-    }
-
-    /// <summary>
-    /// Silverlight's HyperlinkButton: a WPF Button.
+    /// Silverlight's HyperlinkButton: a WPF Button that, given a NavigateUri, opens it on a click.
     /// </summary>
     public class HyperlinkButton : Button
     {
+        public static readonly DependencyProperty NavigateUriProperty = DependencyProperty.Register(
+            "NavigateUri", typeof(Uri), typeof(HyperlinkButton));
+
+        public Uri NavigateUri
+        {
+            get { return (Uri)GetValue(NavigateUriProperty); }
+            set { SetValue(NavigateUriProperty, value); }
+        }
+
+        protected override void OnClick()
+        {
+            base.OnClick();
+            if (NavigateUri != null)
+                Process.Start(NavigateUri.ToString());
+        }
     }
 
     /// <summary>
