@@ -61,6 +61,12 @@ namespace ViewMaker.Tests
             vm.OkCommand.Execute(null);
             // The new row left without a key is dropped.
             Assert.Equal(new Dictionary<string, string> { { "Width", "15" }, { "Margin", "5" } }, dict);
+
+            // A key on two rows fails and leaves the dictionary as it was.
+            vm.SelectedItem = vm.List[1];
+            vm.Key = "Width";
+            vm.OkCommand.Execute(null);
+            Assert.Equal(new Dictionary<string, string> { { "Width", "15" }, { "Margin", "5" } }, dict);
         }
 
         [Fact]

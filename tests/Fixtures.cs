@@ -91,6 +91,16 @@ namespace ViewMaker.Tests
         [View(ViewControlType.DataGridTextColumn)]
         [ViewProperty("StringFormat", "N0")]
         public string Column { get; set; }
+
+        [View(typeof(Address))]
+        [ViewProperty("Tag", "property")]
+        public Tagged Detail { get; set; }
+    }
+
+    [ViewProperty("Tag", "type")]
+    public class Tagged
+    {
+        public string Text { get; set; }
     }
 
     public class LiteralViewModel

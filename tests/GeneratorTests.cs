@@ -85,6 +85,10 @@ namespace ViewMaker.Tests
             Assert.Equal(12.0, kind.FontSize);
             Assert.Equal("80", kind.AdditionalProperty["MaxDropDownHeight"]);
             Assert.False(root.FindChild("Kind").Element.AdditionalProperty.ContainsKey("Window.Height"));
+            // The property's View and ViewProperty win over its type's, which has no View.
+            var detail = root.FindChild("Detail");
+            Assert.Equal(typeof(Address).AssemblyQualifiedName, detail.GetControl<UserControlViewControl>().TypeName);
+            Assert.Equal("property", detail.Element.AdditionalProperty["Tag"]);
         }
 
         [Fact]

@@ -136,13 +136,17 @@ namespace ViewMaker.Tests
         public void ChangingTheControlTypeKeepsTheLayoutSettings()
         {
             var root = Root();
-            var item = root.AddChild("Item", ViewControlType.TextBox, "Name").SetWidth(80).SetHeight(20);
+            var item = root.AddChild("Item", ViewControlType.ListBox, "Name").SetWidth(80).SetHeight(20);
+            item.GetControl<ListBoxViewControl>().HeaderHeight = 30;
+            item.GetControl<ListBoxViewControl>().SelectionChangedCommand = "SaveCommand";
             item.ControlType = ViewControlType.ComboBox;
 
             Assert.IsType<ComboBoxViewControl>(item.Element);
             Assert.Same(item, item.Element.Item);
             Assert.Equal(80, item.Control.Width);
             Assert.Equal(20, item.Control.Height);
+            Assert.Equal(30, item.GetControl<ComboBoxViewControl>().HeaderHeight);
+            Assert.Equal("SaveCommand", item.GetControl<ComboBoxViewControl>().SelectionChangedCommand);
             Assert.Equal("Item(ComboBox)", item.Title);
         }
     }

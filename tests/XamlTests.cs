@@ -95,7 +95,46 @@ namespace ViewMaker.Tests
             var behavior = node.Elements().Single(x => x.Name.LocalName == "Interaction.Behaviors").Elements().Single();
             Assert.Equal("LostFocusBehavior", behavior.Name.LocalName);
             Assert.Equal("clr-namespace:ViewMaker.Core.Silverlight;assembly=SilverlightViewMaker.Core", behavior.Name.NamespaceName);
+            Assert.Equal(behavior.Name.Namespace, doc.Root.GetNamespaceOfPrefix("vg"));
             Assert.Equal("{Binding Path=Check, Mode=OneWay}", behavior.Attributes().Single(x => x.Name.LocalName == "Command").Value);
+        }
+
+        [Fact]
+        public void FontSizesAreWrittenWithAPointInAnyCulture()
+        {
+            var root = new ViewLayoutItem(null, "Root", ViewControlType.StackPanel);
+            root.GetControl<ViewMaker.Core.Controls.StackPanelViewControl>().HasHeader = true;
+            root.Control.FontSize = 10.5;
+            root.AddChild("Choice", ViewControlType.RadioButtonList, "Value").GetControl<ViewMaker.Core.Controls.RadioButtonListViewControl>().HeaderFontSize = 10.5;
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var doc = XDocument.Parse(new SlXamlGenerator().Generate(root));
+                var sizes = doc.Descendants().Select(x => (string)x.Attribute("FontSize")).Where(x => x != null).ToList();
+                Assert.True(sizes.Count >= 4);
+                Assert.All(sizes, x => Assert.Equal("10.5", x));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void GridChildWithRowSpanZeroKeepsTheRestOfItsColumn()
+        {
+            var root = new ViewLayoutItem(null, "Root", ViewControlType.Grid);
+            var grid = root.GetControl<ViewMaker.Core.Controls.GridViewControl>();
+            grid.ItemColumnSize = 2;
+            grid.Orientation = ViewMaker.Core.LayoutOrientation.Horizontal;
+            root.AddChild("A", ViewControlType.Button, "A").Control.RowSpan = 0;
+            foreach (var name in new[] { "B", "C", "D" })
+                root.AddChild(name, ViewControlType.Button, name);
+            var doc = XDocument.Parse(new SlXamlGenerator().Generate(root));
+
+            Assert.Equal("3", (string)Named(doc, "A").Attribute("Grid.RowSpan"));
+            Assert.Equal(new[] { "0,1", "1,1", "2,1" }, new[] { "B", "C", "D" }.Select(x => (string)Named(doc, x).Attribute("Grid.Row") + "," + (string)Named(doc, x).Attribute("Grid.Column")));
         }
 
         [Fact]

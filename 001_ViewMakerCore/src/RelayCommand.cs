@@ -59,8 +59,8 @@ namespace ViewMaker.Core
 
 		/// <summary>
 		/// Exceptions from the action, or from OnCommandExecuting, are caught and passed to
-		/// OnCommandExecuted instead of propagating; without a view model they are swallowed
-		/// silently.
+		/// OnCommandExecuted instead of propagating; without a view model there is no one to
+		/// report to, so they propagate to the caller.
 		/// </summary>
 		public void Execute(object parameter)
 		{
@@ -75,6 +75,8 @@ namespace ViewMaker.Core
 			}
 			catch (Exception e)
 			{
+				if (_vm == null)
+					throw;
 				ex = e;
 			}
 			finally

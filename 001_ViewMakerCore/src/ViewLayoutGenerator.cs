@@ -289,10 +289,12 @@ namespace ViewMaker.Core
                 {
                     // The resource must be named after the full type name plus ".xml"; a missing
                     // resource just means no layout.
-                    Stream s = t.Assembly.GetManifestResourceStream(t.FullName + ".xml");
-                    if (s == null)
-                        return null;
-                    return ServiceLocator.GetService<IViewLayoutPersistenceService>().Deserialize(s);
+                    using (Stream s = t.Assembly.GetManifestResourceStream(t.FullName + ".xml"))
+                    {
+                        if (s == null)
+                            return null;
+                        return ServiceLocator.GetService<IViewLayoutPersistenceService>().Deserialize(s);
+                    }
                 }
                 catch
                 {
@@ -375,9 +377,8 @@ namespace ViewMaker.Core
             {
                 ViewLayoutItem pitem = new ViewLayoutItem(parent, GenerateName(parent, name), attr.ControlType, name, info);
                 UserControlViewControl ele = ((UserControlViewControl)pitem.Element);
-                // Reads the ViewAttribute from the type itself, not the property; First throws if
-                // the type carries none even when the property does.
-                ele.TypeName = t.GetCustomAttributes(typeof(ViewAttribute), false).Cast<ViewAttribute>().First().ViewTypeName;
+                // The ViewAttribute in effect: the property's, else its type's.
+                ele.TypeName = attr.ViewTypeName;
                 // At the root the header is hidden.
                 if (parent == null) // bindpath from app root
                     ele.HeaderPosition = LayoutHeaderPosition.Hidden;
@@ -608,9 +609,9 @@ namespace ViewMaker.Core
                     }
                     else
                     {
-                        // Add throws on a duplicate key, so the same unmatched property named
-                        // twice on one item fails.
-                        item.Element.AdditionalProperty.Add(prop.Property, prop.Value == null ? null : prop.Value.ToString());
+                        // A later attribute of the same name replaces the earlier one, so the
+                        // property's value overrides its type's.
+                        item.Element.AdditionalProperty[prop.Property] = prop.Value == null ? null : prop.Value.ToString();
                     }
                 }
             }

@@ -950,6 +950,11 @@ namespace ViewMaker.Core
         /// <param name="parentPath">The parent path.</param>
         private void MakeBindablePath(List<string> bindablePath, Type type, string parentPath, int deep, bool isData = true)
         {
+            // With no owner or view model type there is nothing to list.
+            if (type == null)
+            {
+                return;
+            }
             foreach (PropertyInfo prop in type.GetProperties())
             {
                 // Filters on the type that declares the property, so members inherited from System

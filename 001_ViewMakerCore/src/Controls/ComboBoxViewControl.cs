@@ -15,7 +15,7 @@ namespace ViewMaker.Core.Controls
         public class Properties : ListViewControl.Properties
         {
             public const string IsEditable = "IsEditable";
-            public const string EnableSetNullByDel = "EnableSetNullByDelKey";
+            public const string EnableSetNullByDel = "EnableSetNullByDel";
         }
 
         public ComboBoxViewControl()
@@ -73,7 +73,7 @@ namespace ViewMaker.Core.Controls
                 // Toggling re-raises IsEnableDisplayAndSelectedPath. While editing is on, that
                 // disables both path fields and the items link.
                 _isEditable = value;
-                OnPropertyChanged("IsEnabled");
+                OnPropertyChanged(Properties.IsEditable);
                 OnPropertyChanged("IsEnableDisplayAndSelectedPath");
             }
         }

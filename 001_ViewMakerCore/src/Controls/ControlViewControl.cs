@@ -18,7 +18,7 @@ namespace ViewMaker.Core.Controls
             // The locals hide the properties of the same name and hold the inherited values.
             var FontSize = GetFontSize();
             if (FontSize != null)
-                node.SetAttribute("FontSize", FontSize.ToString());
+                node.SetAttribute("FontSize", FontSize.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             var Foreground = GetForeground();
             if (!string.IsNullOrEmpty(Foreground))

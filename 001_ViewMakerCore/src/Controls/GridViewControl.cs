@@ -207,11 +207,11 @@ namespace ViewMaker.Core.Controls
         /// <param name="child"></param>
         void GetNextCell(ViewLayoutItem child)
         {
-            // A RowSpan of 0 registers no cells here, so the rows that child covers stay free for
-            // later children.
+            // A RowSpan of 0 registers the rest of the rows, as its Grid.RowSpan covers them.
             var colUse = GetColumnUseSize(child);
+            var rowUse = child.Control.RowSpan == 0 ? GetCurrentRowSize() - RowIdx : child.Control.RowSpan;
             for (int i = 0; i < colUse; i++)
-                for (int j = 0; j < child.Control.RowSpan; j++)
+                for (int j = 0; j < rowUse; j++)
                 {
                     var useCell = new Cell
                     {

@@ -167,7 +167,7 @@ namespace ViewMaker.Core.Controls
 
                 var headerFontSize = GetHeaderFontSize(this);
                 if (headerFontSize != null)
-                    label.SetAttribute("FontSize", headerFontSize.ToString());
+                    label.SetAttribute("FontSize", headerFontSize.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 var headerForeground = GetHeaderForeground(this);
                 if (!string.IsNullOrEmpty(headerForeground))
@@ -193,6 +193,8 @@ namespace ViewMaker.Core.Controls
                 HeaderPosition = c.HeaderPosition;
                 if (c.HeaderWidth != null)
                     HeaderWidth = c.HeaderWidth;
+                if (c.HeaderHeight != null)
+                    HeaderHeight = c.HeaderHeight;
                 if (c.HeaderHorizontalContentAlignment != null)
                     HeaderHorizontalContentAlignment = c.HeaderHorizontalContentAlignment;
                 if (c.HeaderVerticalAlignment != null) 

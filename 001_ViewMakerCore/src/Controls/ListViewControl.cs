@@ -173,6 +173,7 @@ namespace ViewMaker.Core.Controls
                 ItemsSource = c.ItemsSource;
                 SelectedValuePath = c.SelectedValuePath;
                 DisplayMemberPath = c.DisplayMemberPath;
+                SelectionChangedCommand = c.SelectionChangedCommand;
                 // Copied through the Items array, so the lists end up separate and are not shared.
                 Items = c.Items;
             }

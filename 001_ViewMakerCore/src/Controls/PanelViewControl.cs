@@ -483,7 +483,7 @@ namespace ViewMaker.Core.Controls {
             //FontSize
             var fontSize = GetFontSize();
             if (fontSize != null) {
-                header.SetAttribute ("FontSize", fontSize.ToString());
+                header.SetAttribute ("FontSize", fontSize.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
 
             //Foreground

@@ -103,7 +103,7 @@ namespace ViewMaker.Core.Controls
                     double? p = GetFontSize();
                     if (p != null)
                     {
-                        prop += "FontSize=\"" + p.ToString() + "\" ";
+                        prop += "FontSize=\"" + p.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\" ";
                     }
                 }
                 {

@@ -22,7 +22,7 @@ namespace ViewMaker.Core.Silverlight
     xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation""
     xmlns:x=""http://schemas.microsoft.com/winfx/2006/xaml""                                  
     xmlns:sdk=""http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk"" 
-    xmlns:vg=""ViewMaker.Core.Silverlight;assembly=SilverlightViewMaker.Core""
+    xmlns:vg=""clr-namespace:ViewMaker.Core.Silverlight;assembly=SilverlightViewMaker.Core""
     xmlns:i=""http://schemas.microsoft.com/expression/2010/interactivity""
     xmlns:it=""clr-namespace:System.Windows.Controls;assembly=System.Windows.Controls.Input.Toolkit""
     xmlns:input=""clr-namespace:System.Windows.Controls;assembly=System.Windows.Controls.Input""

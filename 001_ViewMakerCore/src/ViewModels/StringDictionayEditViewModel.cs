@@ -236,11 +236,12 @@ namespace ViewMaker.Core.ViewModels
         }
 
         /// <summary>
-        /// Rows with an empty key are dropped. A repeated key makes Dictionary.Add throw after the
-        /// dictionary has been cleared, which leaves it partly filled.
+        /// Rows with an empty key are dropped. A repeated key throws before the dictionary is
+        /// cleared, so it is left as it was.
         /// </summary>
         private void Ok()
         {
+            List.Where(x => !string.IsNullOrEmpty(x.Key)).ToDictionary(x => x.Key, x => x.Value);
             originalList.Clear();
             foreach (var item in List)
             {

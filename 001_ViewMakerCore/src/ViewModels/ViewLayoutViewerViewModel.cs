@@ -51,6 +51,7 @@ namespace ViewMaker.Core.ViewModels
                 var xs = new XmlSerializer(typeof(ViewLayoutItem));
                 xs.Serialize(sw, layout);
                 Code = sw.ToString();
+                OnPropertyChanged("Code");
             }
         }
         

@@ -13,6 +13,8 @@ namespace ViewMaker.Core.Views
         {
             InitializeComponent();
             Loaded += ViewLayoutView_Loaded;
+            // Loaded runs again on each reload and subscribes again, so unloading unsubscribes.
+            Unloaded += (sender, e) => targetViewModel.PropertyChanged -= ViewModel_PropertyChanged;
         }
 
         void ViewLayoutView_Loaded(object sender, RoutedEventArgs e)
