@@ -289,9 +289,9 @@ namespace ViewMaker.Core.Controls {
         {
             // An explicit control width wins; ItemWidth is only a default for controls that allow
             // overriding and have no width.
-            bool widthOverrideVlaid = targetItem.Control.Width != null;
+            bool hasExplicitWidth = targetItem.Control.Width != null;
 
-            if (!widthOverrideVlaid
+            if (!hasExplicitWidth
                 && targetItem.Element.CanOverrideWidth
                 && ItemWidth != null) {
                 targetXaml.SetAttribute("Width", ItemWidth.ToString());

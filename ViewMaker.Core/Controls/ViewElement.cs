@@ -117,11 +117,11 @@ namespace ViewMaker.Core.Controls {
       foreach (var p in ControlType.GetAdditinalProperties()) {
         dlg.Keys.Add(p.Item1);
       }
-      dlg.PropertyChanged += AdditionalPropertyDailogPropertyChangedHandler;
+      dlg.PropertyChanged += AdditionalPropertyDialogPropertyChangedHandler;
       ViewUtil.ShowDialog(dlg, true);
     }
 
-    void AdditionalPropertyDailogPropertyChangedHandler(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+    void AdditionalPropertyDialogPropertyChangedHandler(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
       // When the chosen key changes, the value suggestions are rebuilt: enum names for enum-typed
       // properties, "False" and "True" for bool, and nothing for other types or unknown keys.
       if (e.PropertyName == "Key") {

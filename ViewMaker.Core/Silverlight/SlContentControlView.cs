@@ -23,10 +23,10 @@ namespace ViewMaker.Core.Silverlight
             // when this object is constructed.
             var behavior = new ViewCommandBehavior { Helper = ServiceLocator.GetService<IViewCommandHelper>() };
             Interaction.GetBehaviors(targetControl).Add(behavior);
-            SetConentControlInfo(root);
+            SetContentControlInfo(root);
         }
 
-        private void SetConentControlInfo(ViewLayoutItem root)
+        private void SetContentControlInfo(ViewLayoutItem root)
         {
             // Window settings only override when set. A null font size or an empty colour string
             // leaves the value the control would otherwise get.

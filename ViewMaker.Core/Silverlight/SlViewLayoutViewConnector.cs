@@ -212,7 +212,7 @@ namespace ViewMaker.Core.Silverlight
             }
         }
 
-        delegate void UpdateMakerDelegate(ViewLayoutItem current);
+        delegate void UpdateMarkerDelegate(ViewLayoutItem current);
 
         //--------------------------------------
         // ビューモデルからのコマンドディスパッチ
@@ -366,15 +366,15 @@ namespace ViewMaker.Core.Silverlight
             if (parentCanvas != null)
             {
                 // サムを取り出す
-                var thumfiind = parentCanvas.Name + "__CanvasThumb";
-                Thumb thum = (Thumb)FindById(this.targetContent, thumfiind);
+                var thumbName = parentCanvas.Name + "__CanvasThumb";
+                Thumb thum = (Thumb)FindById(this.targetContent, thumbName);
                 if (thum == null)
                 {
                     // ないので新規に作る
 
                     // サムを作成
                     thum = new Thumb();
-                    thum.Name = thumfiind;
+                    thum.Name = thumbName;
                     thum.Width = 10;
                     thum.Height = 10;
                     thum.Background = new SolidColorBrush(Colors.Yellow);
@@ -467,7 +467,7 @@ namespace ViewMaker.Core.Silverlight
                 // リセット
                 preThumb = null;
                 preElement = null;
-                Dispatcher.BeginInvoke(new UpdateMakerDelegate(UpdateMarker), editor.CurrentItem);
+                Dispatcher.BeginInvoke(new UpdateMarkerDelegate(UpdateMarker), editor.CurrentItem);
             }
             catch (XamlParseException pe)
             {

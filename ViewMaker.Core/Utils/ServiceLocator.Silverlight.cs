@@ -71,9 +71,9 @@ namespace ViewMaker.Core.Utils
             {
                 return;
             }
-            var typeCatalod = new TypeCatalog(service);
-            types.Add(service, typeCatalod);
-            dynamicCatalog.Catalogs.Add(typeCatalod);
+            var typeCatalog = new TypeCatalog(service);
+            types.Add(service, typeCatalog);
+            dynamicCatalog.Catalogs.Add(typeCatalog);
         }
 
         /// <summary>

@@ -26,8 +26,8 @@ namespace ViewMaker.Core.Utils {
                 }
 
                 List<string> ts = new List<string>();
-                var genetic = type.GetGenericArguments();
-                foreach (var t in genetic) {
+                var genericArguments = type.GetGenericArguments();
+                foreach (var t in genericArguments) {
                     ts.Add(GetTypeString(t));
                 }
 
@@ -48,8 +48,8 @@ namespace ViewMaker.Core.Utils {
                 }
 
                 List<string> ts = new List<string>();
-                var genetic = type.GetGenericArguments();
-                foreach (var t in genetic) {
+                var genericArguments = type.GetGenericArguments();
+                foreach (var t in genericArguments) {
                     ts.Add(GetTypeString(t));
                 }
 
@@ -80,9 +80,9 @@ namespace ViewMaker.Core.Utils {
         public static List<string> GetEnumNames(Type type) {
             List<string> ret = new List<string>();
             // An enum's public static fields are exactly its members, in declaration order.
-            var fiels = type.GetFields(BindingFlags.Public|BindingFlags.Static);
+            var fields = type.GetFields(BindingFlags.Public|BindingFlags.Static);
 
-            foreach (var field in fiels) {
+            foreach (var field in fields) {
                 ret.Add(field.Name);
             }
 
