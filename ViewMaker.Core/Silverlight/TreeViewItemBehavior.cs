@@ -17,7 +17,7 @@ namespace ViewMaker.Core.Silverlight
 
         public object SelectedObject
         {
-            get { return (object)GetValue(SelectedObjectProperty); }
+            get { return GetValue(SelectedObjectProperty); }
             set { SetValue(SelectedObjectProperty, value); }
         }
 

@@ -97,7 +97,7 @@ namespace ViewMaker.Core.Tests
             {
                 // The parameter is null when no row is selected, which shows "null"; any other
                 // value must be a TestItemViewModel or the cast throws.
-                return this.CreateCommand((Action<object>)(x => this.ShowMessage(x == null ? "null" : ((TestItemViewModel)x).Name, "Message")));
+                return this.CreateCommand(x => this.ShowMessage(x == null ? "null" : ((TestItemViewModel)x).Name, "Message"));
             }
         }
 
